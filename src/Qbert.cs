@@ -1,0 +1,4 @@
+public class Qbert
+{
+    public static bool IsLoading { get; set; } = false;
+}
