@@ -143,6 +143,8 @@ public class Mover : MonoBehaviour
 
         _destination = new Vector2(transform.position.x, transform.position.z);
         _lastY = transform.position.y;
+
+        Layout.ClaimPosition(pos);
     }
 
     private void MoveTo(int x, int z)
