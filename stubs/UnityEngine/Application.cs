@@ -20,14 +20,14 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Input.NextFrame();
-            foreach (Component component in Live().Where(c => !c._started && c._awake).ToList())
+            foreach (Component component in Object.FindObjectsOfType<Component>().Where(c => !c._started && c._awake))
             {
                 component._started = true;
                 component.Send("Start");
             }
             Rigidbody.Simulate();
-            foreach (Component component in Live().Where(c => c._started).ToList()) component.Send("Update");
-            foreach (Component component in Live().Where(c => c._started).ToList()) component.Send("LateUpdate");
+            foreach (Component component in Object.FindObjectsOfType<Component>().Where(c => c._started)) component.Send("Update");
+            foreach (Component component in Object.FindObjectsOfType<Component>().Where(c => c._started)) component.Send("LateUpdate");
             foreach (GameObject gameObject in Object._destroyed.ToList()) gameObject.Remove();
             Object._destroyed.Clear();
             string scene = SceneManager._requested;
@@ -36,11 +36,6 @@ namespace UnityEngine
             foreach (GameObject gameObject in GameObject._all.Where(g => g.Live && g.transform.parent == null).ToList()) gameObject.Remove();
             GameObject._all.Clear();
             SceneManager.Build(scene);
-        }
-
-        private static IEnumerable<Component> Live()
-        {
-            return GameObject._all.Where(g => g.Live).SelectMany(g => g._components);
         }
     }
 
