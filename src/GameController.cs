@@ -100,10 +100,9 @@ public class GameController : MonoBehaviour
 
     private void OnBoardCompleted()
     {
-        _level++;
-
-        if (_level < Levels.Length)
+        if (_level + 1 < Levels.Length)
         {
+            _level++;
             LoadMap(_level);
         }
         else

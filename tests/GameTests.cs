@@ -94,9 +94,14 @@ public class GameTests
         Assert.All(Steps, s => Assert.Equal(SideColor.Red, s.Color));
         At(2f, 5f, 2f, Player);
 
+        var errors = new System.IO.StringWriter();
+        System.IO.TextWriter stderr = Console.Error;
+        Console.SetError(errors);
         foreach (Step step in Steps) step.Trigger();
         Application.RunFrame();
+        Console.SetError(stderr);
         Assert.Equal("Win", Scenes.Current);
+        Assert.Equal("", errors.ToString());
     }
 
     [Fact]
