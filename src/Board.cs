@@ -57,7 +57,7 @@ public class Board : MonoBehaviour
 
                     script.OnStepTriggered += OnStepTriggered;
 
-                    step.transform.position = new Vector3((float)(row - Size/2), row+column-(Size - 1), (float)(column - Size/2));
+                    step.transform.position = new Vector3(row - Size/2, row+column-(Size - 1), column - Size/2);
 
                     if (step.transform.position.y > HighestStep.y) HighestStep = step.transform.position;
 
