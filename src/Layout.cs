@@ -49,7 +49,7 @@ public class Layout
         int key = GenerateKey(pos);
         if (_entries.ContainsKey(key))
         {
-            _entries[GenerateKey(pos)].Claimed = false;
+            _entries[key].Claimed = false;
         }
     }
 
